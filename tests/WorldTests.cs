@@ -1,0 +1,24 @@
+using System.Linq;
+using Assets;
+using Xunit;
+
+public class WorldTests
+{
+	[Fact]
+	public void TheFoodAskedForIsPlacedAndOutsideTheGridIsWall ()
+	{
+		// large, so that the eight first patches hardly ever fall on one cell
+		World world = new World (1000, 1000, 100, null);
+		Assert.Equal (100, Enumerable.Range (0, 1000 * 1000).Count (i => world.getCell (i % 1000, i / 1000) == 1));
+		Assert.All (new[] { world.getCell (-1, 0), world.getCell (1000, 0), world.getCell (0, -1), world.getCell (0, 1000) }, c => Assert.Equal (3, c));
+	}
+
+	[Fact]
+	public void StepStepsEveryEater ()
+	{
+		World world = EaterNodeTests.Empty ("mf", "mb");
+		world.eaters [1].y = 3;
+		world.Step ();
+		Assert.Equal ((2, 0), (world.eaters [0].x, world.eaters [1].x));
+	}
+}
