@@ -14,6 +14,13 @@ public class WorldTests
 	}
 
 	[Fact]
+	public void EachEaterStartsOnACellOfItsOwn ()
+	{
+		World world = new World (4, 4, 0, new[] { "mf", "mf", "mf", "mf", "mf", "mf", "mf", "mf" });
+		Assert.Equal (8, Enumerable.Range (0, 16).Count (i => world.getCell (i % 4, i / 4) == 2));
+	}
+
+	[Fact]
 	public void StepStepsEveryEater ()
 	{
 		World world = EaterNodeTests.Empty ("mf", "mb");

@@ -46,6 +46,7 @@ namespace Assets
 				x = r.Next() % world.getWidth();
 				y = r.Next() % world.getHeight();
 			} while (world.getCell(x, y) != 0);
+			world.setCell(x, y, '\u0002');
 			
 			
 			

@@ -106,5 +106,6 @@ public class GUIController : MonoBehaviour
 
 	public void RunEvolution ()
 	{
+		simulationController.RunEvolution (false);
 	}
 }
