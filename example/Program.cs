@@ -34,19 +34,19 @@ static class Program
 		reader.Start ();
 
 		Stopwatch clock = Stopwatch.StartNew ();
-		double time = 0, busyUntil = 0;
+		float busyUntil = 0;
 		string command;
 		while (true) {
 			Engine.Frame (FrameTime);
-			time += FrameTime;
-			if (time >= busyUntil)
+			if (Time.time >= busyUntil)
 				Input.heldKeys.Clear ();
-			while (time >= busyUntil && typed.TryTake (out command)) {
+			while (Time.time >= busyUntil && typed.TryTake (out command)) {
 				if (command == "quit")
 					return;
-				busyUntil = time + Run (command);
+				// what it lets run ends at the frame nearest to its end
+				busyUntil = Time.time + Run (command) - FrameTime / 2;
 			}
-			int ahead = (int)(time * 1000 - clock.ElapsedMilliseconds);
+			int ahead = (int)(Time.time * 1000 - clock.ElapsedMilliseconds);
 			if (ahead > 0)
 				Thread.Sleep (ahead);
 		}

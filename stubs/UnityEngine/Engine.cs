@@ -13,29 +13,28 @@ namespace UnityEngine
 		{
 			public MonoBehaviour target;
 			public string method;
-			public double next;
+			public float next;
 			public float rate;
 		}
 
 		internal static List<Invocation> invocations = new List<Invocation> ();
-		internal static double time;
 
 		public static void Frame (float deltaTime)
 		{
 			Time.deltaTime = deltaTime;
-			time += deltaTime;
+			Time.time += deltaTime;
 
-			foreach (MonoBehaviour b in Object.FindObjectsOfType<MonoBehaviour> ())
+			MonoBehaviour[] behaviours = Object.FindObjectsOfType<MonoBehaviour> ();
+			foreach (MonoBehaviour b in behaviours)
 				if (!b.started) {
 					b.started = true;
 					Call (b, "Start");
 				}
-			foreach (MonoBehaviour b in Object.FindObjectsOfType<MonoBehaviour> ())
-				if (b.started)
-					Call (b, "Update");
+			foreach (MonoBehaviour b in behaviours)
+				Call (b, "Update");
 
 			foreach (Invocation i in invocations.ToArray ())
-				while (i.next <= time && invocations.Contains (i)) {
+				while (i.next <= Time.time && invocations.Contains (i)) {
 					i.next += i.rate;
 					Call (i.target, i.method);
 				}

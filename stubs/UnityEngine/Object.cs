@@ -186,7 +186,7 @@ namespace UnityEngine
 	{
 		public void InvokeRepeating (string methodName, float time, float repeatRate)
 		{
-			Engine.invocations.Add (new Engine.Invocation { target = this, method = methodName, next = Engine.time + time, rate = repeatRate });
+			Engine.invocations.Add (new Engine.Invocation { target = this, method = methodName, next = Time.time + time, rate = repeatRate });
 		}
 
 		public void CancelInvoke ()

@@ -7,7 +7,7 @@ namespace UnityEngine
 {
 	public static class Time
 	{
-		public static float deltaTime;
+		public static float time, deltaTime;
 	}
 
 	public enum KeyCode
