@@ -1,3 +1,6 @@
+using System;
+using System.Linq;
+using System.Threading.Tasks;
 using Assets;
 using Xunit;
 
@@ -15,6 +18,25 @@ public class EaterTests
 		Assert.Equal (2, world.getCell (2, 2));
 		// the only other food is at (4, 4)
 		Assert.Equal (1, world.getCell (3, 4) + world.getCell (4, 3));
+	}
+
+	[Fact]
+	public void FoodNeverRegrowsUnderAnEaterNorWhereNoCellIsNextToFood ()
+	{
+		World world = new World (10, 10, 50, Enumerable.Repeat ("ifa mf iwa rr mf", 10).ToArray ());
+		Func<int> food = () => Enumerable.Range (0, 100).Count (i => world.getCell (i % 10, i / 10) == 1);
+		int before = food ();
+		for (int step = 0; step < 1000; step++)
+			world.Step ();
+		Assert.Equal (before, food ());
+
+		// the eater eats the only food, at (4, 4)
+		Eater e = EaterNodeTests.Empty ("mf").eaters [0];
+		e.x = 4;
+		e.y = 3;
+		e.facing = (char)2;
+		Assert.True (Task.Run (e.Step).Wait (5000));
+		Assert.Equal (1, e.foodEaten);
 	}
 
 	[Fact]

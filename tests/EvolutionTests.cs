@@ -46,9 +46,18 @@ public class EvolutionTests
 			Assert.Equal (new[] { "1", "20", "10", "50", "2", "1000", "24", "7" },
 				new[] { "singularMode", "worldWidth", "worldHeight", "worldFood", "numWorlds", "maxSteps", "population.size", "memorySize" }.Select (Parameter));
 
-			game.Type ("set EvolveAllToggle on", "set MaxStepsField 100", "click RunEvolutionButton", "wait 0.1");
-			Assert.Equal (24, Game.Count (Evolved (game), 'E'));
-			Assert.Equal ("0", Parameter ("singularMode"));
+			// a width that is no number is taken as the world takes it
+			game.Type ("set EvolveAllToggle on", "set WorldWidthField x", "set MaxStepsField 100", "click RunEvolutionButton", "wait 0.1");
+			List<string> all = Evolved (game);
+			Assert.Equal (24, Game.Count (all, 'E'));
+			Assert.Equal (42, Game.Grid (all) [0].Length);
+			Assert.Equal (new[] { "0", "40" }, new[] { "singularMode", "worldWidth" }.Select (Parameter));
+
+			// a failed evolution leaves the world as it was and can be run again
+			game.Type ("set MaxStepsField x", "set WorldWidthField 20", "click RunEvolutionButton", "wait 0.1");
+			List<string> failed = Evolved (game);
+			Assert.Equal (42, Game.Grid (failed) [0].Length);
+			Assert.Equal ("RunEvolutionButton active interactable", Game.Line (failed, "RunEvolutionButton"));
 		}
 	}
 

@@ -1,4 +1,6 @@
+using System;
 using System.Linq;
+using System.Threading.Tasks;
 using Assets;
 using Xunit;
 
@@ -18,6 +20,8 @@ public class WorldTests
 	{
 		World world = new World (4, 4, 0, new[] { "mf", "mf", "mf", "mf", "mf", "mf", "mf", "mf" });
 		Assert.Equal (8, Enumerable.Range (0, 16).Count (i => world.getCell (i % 4, i / 4) == 2));
+		// the one cell of a 1 by 1 world is food
+		Assert.True (Task.Run (() => Assert.Throws<InvalidOperationException> (() => new World (1, 1, 0, new[] { "mf" }))).Wait (5000));
 	}
 
 	[Fact]

@@ -42,6 +42,11 @@ namespace Assets
 			codeRoot = EaterNode.constructFromString(code);
 			
 			// Find random spot that is available (not a food or another player)
+			bool available = false;
+			for (int i = 0; i < world.getWidth() * world.getHeight() && !available; i++)
+				available = world.getCell(i % world.getWidth(), i / world.getWidth()) == 0;
+			if (!available)
+				throw new InvalidOperationException("No spot is available for an eater");
 			do {
 				x = r.Next() % world.getWidth();
 				y = r.Next() % world.getHeight();
@@ -164,7 +169,8 @@ namespace Assets
 
 				if (world.getCell(x, y) == 1) {
 					foodEaten++;
-					world.setCell(x, y, '\0');
+					// the eater stands here, so no food regrows under it
+					world.setCell(x, y, '\u0002');
 					world.regrowFoodCell();
 
 					lastFood = true;

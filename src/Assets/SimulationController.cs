@@ -76,6 +76,8 @@ public class SimulationController : MonoBehaviour
 		foreach (GameObject i in instantiatedObjects) {
 			Destroy (i);
 		}
+		instantiatedObjects.Clear ();
+		eaterObjects.Clear ();
 		int width;
 		if (!int.TryParse(gc.worldWidthField.text, out width))
 			width = 40;
@@ -234,6 +236,14 @@ public class SimulationController : MonoBehaviour
 		xmldoc.Load (filename);
 
 		XmlNodeList nodes = xmldoc.SelectNodes ("/ECF/Registry/Entry");
+
+		// the world's size as RegenerateWorld reads it
+		int w, h;
+		if (!int.TryParse (gc.worldWidthField.text, out w))
+			w = 40;
+		if (!int.TryParse (gc.worldHeightField.text, out h))
+			h = 20;
+
 		foreach (XmlNode node in nodes) {
 			XmlAttribute a = node.Attributes ["key"];
 
@@ -243,12 +253,10 @@ public class SimulationController : MonoBehaviour
 				else
 					node.InnerText = "1";
 			} else if (a.Value.Equals ("worldWidth"))
-				node.InnerText = gc.worldWidthField.text;
+				node.InnerText = w.ToString ();
 			else if (a.Value.Equals ("worldHeight"))
-				node.InnerText = gc.worldHeightField.text;
+				node.InnerText = h.ToString ();
 			else if (a.Value.Equals ("worldFood")) {
-				int w = int.Parse (gc.worldWidthField.text);
-				int h = int.Parse (gc.worldHeightField.text);
 				int numFood = (int)(w * h * gc.foodPercentageSlider.value * 0.5f);
 				node.InnerText = numFood.ToString ();
 			} else if (a.Value.Equals ("numWorlds"))
@@ -281,39 +289,45 @@ public class SimulationController : MonoBehaviour
 
 	private void EvolutionThread ()
 	{
-		UpdateECFConfigFile ();		
-
-		// These threads delegate the simulation start to the evolution script
-		System.Diagnostics.Process process = null;
 		try {
-			// staight up running the process
-			process = new System.Diagnostics.Process ();
-			System.Diagnostics.ProcessStartInfo pInfo = new System.Diagnostics.ProcessStartInfo ();
+			UpdateECFConfigFile ();		
 
-			pInfo.WindowStyle = System.Diagnostics.ProcessWindowStyle.Normal;
-			pInfo.FileName = "Jedilice.exe";
+			// These threads delegate the simulation start to the evolution script
+			System.Diagnostics.Process process = null;
+			try {
+				// staight up running the process
+				process = new System.Diagnostics.Process ();
+				System.Diagnostics.ProcessStartInfo pInfo = new System.Diagnostics.ProcessStartInfo ();
 
-			if (!useMilestone)
-				pInfo.Arguments = "parameters.txt";
-			else
-				pInfo.Arguments = "parameters.txt";
+				pInfo.WindowStyle = System.Diagnostics.ProcessWindowStyle.Normal;
+				pInfo.FileName = "Jedilice.exe";
 
-			process.StartInfo = pInfo;
-			process.Start ();
+				if (!useMilestone)
+					pInfo.Arguments = "parameters.txt";
+				else
+					pInfo.Arguments = "parameters.txt";
 
-			do {
-			} while (!process.WaitForExit(1000));
+				process.StartInfo = pInfo;
+				// a run that fails leaves no output to be read as its own
+				File.Delete ("output.txt");
+				process.Start ();
+
+				do {
+				} while (!process.WaitForExit(1000));
 			
-			Debug.Log ("Process exit code: " + process.ExitCode);
-		} finally {
-			if (process != null) {
-				process.Close ();
+				Debug.Log ("Process exit code: " + process.ExitCode);
+			} finally {
+				if (process != null) {
+					process.Close ();
+				}
 			}
-		}
 
-		ParseEvolutionOutput ();
+			ParseEvolutionOutput ();
 			
-		evolutionOver = true;
+			evolutionOver = true;
+		} catch (System.Exception e) {
+			Debug.LogError (e);
+		}
 		evolutionRunning = false;
 	}
 }

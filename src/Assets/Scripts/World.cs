@@ -70,6 +70,16 @@ public class World
 		int y = 0;
 		bool look_good = false;
 
+		// with no empty cell next to food, nothing can grow
+		bool can_grow = false;
+		for (int i = 0; i < width * height && !can_grow; i++) {
+			x = i % width;
+			y = i / width;
+			can_grow = getCell(x, y) == 0 && (getCell(x-1, y) == 1 || getCell(x+1, y) == 1 || getCell(x, y-1) == 1 || getCell(x, y+1) == 1);
+		}
+		if (!can_grow)
+			return;
+
 		do {
 			x = rand() % width;
 			y = rand() % height;
