@@ -11,8 +11,8 @@ public class EaterNodeTests
 		World world = new World (5, 5, 0, codes);
 		for (int y = 0; y < 5; y++)
 			for (int x = 0; x < 5; x++)
-				world.setCell (x, y, '\0');
-		world.setCell (4, 4, '\u0001');
+				world.setCell (x, y, (char)CellType.CELL_EMPTY);
+		world.setCell (4, 4, (char)CellType.CELL_FOOD);
 		foreach (Eater e in world.eaters) {
 			e.x = 1;
 			e.y = 2;
@@ -38,16 +38,16 @@ public class EaterNodeTests
 	[Fact]
 	public void EachConditionTakesTheFirstBranchWhenWhatItSensesHolds ()
 	{
-		Assert.True (Turns ("ifa", (w, e) => w.setCell (2, 2, '\u0001')));
+		Assert.True (Turns ("ifa", (w, e) => w.setCell (2, 2, (char)CellType.CELL_FOOD)));
 		Assert.False (Turns ("ifa", (w, e) => { }));
 		Assert.True (Turns ("iwa", (w, e) => e.x = 4));
-		Assert.True (Turns ("iwa", (w, e) => w.setCell (2, 2, '\u0002')));
+		Assert.True (Turns ("iwa", (w, e) => w.setCell (2, 2, (char)CellType.CELL_EATER)));
 		Assert.False (Turns ("iwa", (w, e) => { }));
 		Assert.True (Turns ("iva", (w, e) => e.visited.Add (new Coord (2, 2))));
 		Assert.False (Turns ("iva", (w, e) => { }));
 		Assert.True (Turns ("ile", (w, e) => e.Move (true)));
-		Assert.False (Turns ("ile", (w, e) => { w.setCell (2, 2, '\u0001'); e.Move (true); }));
-		Assert.True (Turns ("ilf", (w, e) => { w.setCell (2, 2, '\u0001'); e.Move (true); }));
+		Assert.False (Turns ("ile", (w, e) => { w.setCell (2, 2, (char)CellType.CELL_FOOD); e.Move (true); }));
+		Assert.True (Turns ("ilf", (w, e) => { w.setCell (2, 2, (char)CellType.CELL_FOOD); e.Move (true); }));
 		Assert.False (Turns ("ilf", (w, e) => e.Move (true)));
 	}
 

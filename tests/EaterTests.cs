@@ -10,12 +10,12 @@ public class EaterTests
 	public void EatingEmptiesTheCellAndRegrowsFoodNextToOtherFood ()
 	{
 		World world = EaterNodeTests.Empty ("mf");
-		world.setCell (2, 2, '\u0001');
+		world.setCell (2, 2, (char)CellType.CELL_FOOD);
 		Eater e = world.eaters [0];
 		e.Step ();
 		Assert.Equal ((2, 1), (e.x, e.foodEaten));
-		Assert.Equal (0, world.getCell (1, 2));
-		Assert.Equal (2, world.getCell (2, 2));
+		Assert.Equal ((char)CellType.CELL_EMPTY, world.getCell (1, 2));
+		Assert.Equal ((char)CellType.CELL_EATER, world.getCell (2, 2));
 		// the only other food is at (4, 4)
 		Assert.Equal (1, world.getCell (3, 4) + world.getCell (4, 3));
 	}
@@ -24,7 +24,7 @@ public class EaterTests
 	public void FoodNeverRegrowsUnderAnEaterNorWhereNoCellIsNextToFood ()
 	{
 		World world = new World (10, 10, 50, Enumerable.Repeat ("ifa mf iwa rr mf", 10).ToArray ());
-		Func<int> food = () => Enumerable.Range (0, 100).Count (i => world.getCell (i % 10, i / 10) == 1);
+		Func<int> food = () => Enumerable.Range (0, 100).Count (i => world.getCell (i % 10, i / 10) == (char)CellType.CELL_FOOD);
 		int before = food ();
 		for (int step = 0; step < 1000; step++)
 			world.Step ();
@@ -51,7 +51,7 @@ public class EaterTests
 		Assert.Equal (0, back.x);
 		forward.x = 2;
 		forward.facing = (char)3;
-		world.setCell (1, 2, '\u0002');
+		world.setCell (1, 2, (char)CellType.CELL_EATER);
 		forward.Step ();
 		Assert.Equal (2, forward.x);
 	}

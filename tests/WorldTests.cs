@@ -11,15 +11,15 @@ public class WorldTests
 	{
 		// large, so that the eight first patches hardly ever fall on one cell
 		World world = new World (1000, 1000, 100, null);
-		Assert.Equal (100, Enumerable.Range (0, 1000 * 1000).Count (i => world.getCell (i % 1000, i / 1000) == 1));
-		Assert.All (new[] { world.getCell (-1, 0), world.getCell (1000, 0), world.getCell (0, -1), world.getCell (0, 1000) }, c => Assert.Equal (3, c));
+		Assert.Equal (100, Enumerable.Range (0, 1000 * 1000).Count (i => world.getCell (i % 1000, i / 1000) == (char)CellType.CELL_FOOD));
+		Assert.All (new[] { world.getCell (-1, 0), world.getCell (1000, 0), world.getCell (0, -1), world.getCell (0, 1000) }, c => Assert.Equal ((char)CellType.CELL_WALL, c));
 	}
 
 	[Fact]
 	public void EachEaterStartsOnACellOfItsOwn ()
 	{
 		World world = new World (4, 4, 0, new[] { "mf", "mf", "mf", "mf", "mf", "mf", "mf", "mf" });
-		Assert.Equal (8, Enumerable.Range (0, 16).Count (i => world.getCell (i % 4, i / 4) == 2));
+		Assert.Equal (8, Enumerable.Range (0, 16).Count (i => world.getCell (i % 4, i / 4) == (char)CellType.CELL_EATER));
 		// the one cell of a 1 by 1 world is food
 		Assert.True (Task.Run (() => Assert.Throws<InvalidOperationException> (() => new World (1, 1, 0, new[] { "mf" }))).Wait (5000));
 	}

@@ -44,14 +44,14 @@ namespace Assets
 			// Find random spot that is available (not a food or another player)
 			bool available = false;
 			for (int i = 0; i < world.getWidth() * world.getHeight() && !available; i++)
-				available = world.getCell(i % world.getWidth(), i / world.getWidth()) == 0;
+				available = world.getCell(i % world.getWidth(), i / world.getWidth()) == (char)CellType.CELL_EMPTY;
 			if (!available)
 				throw new InvalidOperationException("No spot is available for an eater");
 			do {
 				x = r.Next() % world.getWidth();
 				y = r.Next() % world.getHeight();
-			} while (world.getCell(x, y) != 0);
-			world.setCell(x, y, '\u0002');
+			} while (world.getCell(x, y) != (char)CellType.CELL_EMPTY);
+			world.setCell(x, y, (char)CellType.CELL_EATER);
 			
 			
 			
@@ -71,17 +71,17 @@ namespace Assets
 		{
 			RecalculateFacing();
 
-			if (world.getCell(x + dirX, y + dirY) == 1)
+			if (world.getCell(x + dirX, y + dirY) == (char)CellType.CELL_FOOD)
 				foodAhead = true;
 			else
 				foodAhead = false;
 			
-			if (world.getCell(x + dirX, y + dirY) == 3)
+			if (world.getCell(x + dirX, y + dirY) == (char)CellType.CELL_WALL)
 				wallAhead = true;
 			else
 				wallAhead = false;
 				
-			if (world.getCell(x + dirX, y + dirY) == 2)
+			if (world.getCell(x + dirX, y + dirY) == (char)CellType.CELL_EATER)
 				eaterAhead = true;
 			else eaterAhead = false;
 
@@ -160,17 +160,17 @@ namespace Assets
 			}
 			
 			// move only if there's available space in chosen direction
-			if (world.getCell(x + x_diff, y + y_diff) == 1 || world.getCell(x + x_diff, y + y_diff) == 0)
+			if (world.getCell(x + x_diff, y + y_diff) == (char)CellType.CELL_FOOD || world.getCell(x + x_diff, y + y_diff) == (char)CellType.CELL_EMPTY)
 			{
 				// 'empty' crumbs upon leaving the cell
-				world.setCell(x, y, '\0');
+				world.setCell(x, y, (char)CellType.CELL_EMPTY);
 				x += x_diff;
 				y += y_diff;
 
-				if (world.getCell(x, y) == 1) {
+				if (world.getCell(x, y) == (char)CellType.CELL_FOOD) {
 					foodEaten++;
 					// the eater stands here, so no food regrows under it
-					world.setCell(x, y, '\u0002');
+					world.setCell(x, y, (char)CellType.CELL_EATER);
 					world.regrowFoodCell();
 
 					lastFood = true;
@@ -181,7 +181,7 @@ namespace Assets
 				}
 
 				// leave eater trace in the new cell
-				world.setCell(x, y, '\u0002');
+				world.setCell(x, y, (char)CellType.CELL_EATER);
 			}
 		}
 		

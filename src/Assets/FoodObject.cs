@@ -20,7 +20,7 @@ public class FoodObject : MonoBehaviour
 	// Update is called once per frame
 	void Update ()
 	{
-		if (world.getCell (x, y) == 1) {
+		if (world.getCell (x, y) == (char)CellType.CELL_FOOD) {
 			foreach (Renderer rrr in mr) {
 				rrr.enabled = true;
 			}

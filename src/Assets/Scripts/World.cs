@@ -75,7 +75,9 @@ public class World
 		for (int i = 0; i < width * height && !can_grow; i++) {
 			x = i % width;
 			y = i / width;
-			can_grow = getCell(x, y) == 0 && (getCell(x-1, y) == 1 || getCell(x+1, y) == 1 || getCell(x, y-1) == 1 || getCell(x, y+1) == 1);
+			can_grow = getCell(x, y) == (char)CellType.CELL_EMPTY &&
+				(getCell(x-1, y) == (char)CellType.CELL_FOOD || getCell(x+1, y) == (char)CellType.CELL_FOOD ||
+				 getCell(x, y-1) == (char)CellType.CELL_FOOD || getCell(x, y+1) == (char)CellType.CELL_FOOD);
 		}
 		if (!can_grow)
 			return;
@@ -84,12 +86,12 @@ public class World
 			x = rand() % width;
 			y = rand() % height;
 
-			if (getCell(x, y) == 1 || getCell(x, y) == 2) {
+			if (getCell(x, y) == (char)CellType.CELL_FOOD || getCell(x, y) == (char)CellType.CELL_EATER) {
 				// landed on something, keep looking
-			} else if (getCell(x-1, y) == 1 || 
-				   getCell(x+1, y) == 1 || 
-				   getCell(x, y-1) == 1 || 
-				   getCell(x, y+1) == 1) {
+			} else if (getCell(x-1, y) == (char)CellType.CELL_FOOD || 
+				   getCell(x+1, y) == (char)CellType.CELL_FOOD || 
+				   getCell(x, y-1) == (char)CellType.CELL_FOOD || 
+				   getCell(x, y+1) == (char)CellType.CELL_FOOD) {
 				// Neighbor is food
 				look_good = true;
 			} else {
