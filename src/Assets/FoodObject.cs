@@ -9,24 +9,24 @@ public class FoodObject : MonoBehaviour
 	Color startColor;
 	Color endColor;
 	float lerpRate = 5;
-	Renderer[] mr;
+	Renderer[] renderers;
 
 	// Use this for initialization
 	void Start ()
 	{
-		mr = gameObject.GetComponentsInChildren<Renderer> ();
+		renderers = gameObject.GetComponentsInChildren<Renderer> ();
 	}
 	
 	// Update is called once per frame
 	void Update ()
 	{
 		if (world.getCell (x, y) == (char)CellType.CELL_FOOD) {
-			foreach (Renderer rrr in mr) {
-				rrr.enabled = true;
+			foreach (Renderer r in renderers) {
+				r.enabled = true;
 			}
 		} else {
-			foreach (Renderer rrr in mr) {
-				rrr.enabled = false;
+			foreach (Renderer r in renderers) {
+				r.enabled = false;
 			}
 		}
 	}

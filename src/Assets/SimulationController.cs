@@ -73,8 +73,8 @@ public class SimulationController : MonoBehaviour
 		CancelInvoke ();
 
 		// Delete all existing objects.
-		foreach (GameObject i in instantiatedObjects) {
-			Destroy (i);
+		foreach (GameObject g in instantiatedObjects) {
+			Destroy (g);
 		}
 		instantiatedObjects.Clear ();
 		eaterObjects.Clear ();
@@ -112,11 +112,11 @@ public class SimulationController : MonoBehaviour
 
 		if (world.eaters != null) {
 			foreach (Eater e in world.eaters) {
-				GameObject i = Instantiate (eaterPrefab, new Vector3 (e.x, 1, e.y), Quaternion.identity) as GameObject;
-				i.GetComponent<EaterObject> ().Link (e);
+				GameObject go = Instantiate (eaterPrefab, new Vector3 (e.x, 1, e.y), Quaternion.identity) as GameObject;
+				go.GetComponent<EaterObject> ().Link (e);
 			
-				eaterObjects.Add (i.GetComponent <EaterObject> ());
-				instantiatedObjects.Add (i);
+				eaterObjects.Add (go.GetComponent <EaterObject> ());
+				instantiatedObjects.Add (go);
 
 				e.configMemorySize = configMemorySize;
 			}
