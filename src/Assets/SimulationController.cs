@@ -177,8 +177,7 @@ public class SimulationController : MonoBehaviour
 
 	void ParseEvolutionOutput ()
 	{
-		string text = string.Empty;
-		text = System.IO.File.ReadAllText (@"output.txt");
+		string text = System.IO.File.ReadAllText (@"output.txt");
 
 		string[] allLines = text.Split ('\n');
 
