@@ -68,6 +68,16 @@ public class SimulationController : MonoBehaviour
 		}
 	}
 
+	// The world's size from the fields, 40 by 20 where they hold no number.
+	void ReadWorldSize (out int width, out int height)
+	{
+		if (!int.TryParse(gc.worldWidthField.text, out width))
+			width = 40;
+
+		if (!int.TryParse(gc.worldHeightField.text, out height))
+			height = 20;
+	}
+
 	public void RegenerateWorld (string eaterCode = null)
 	{
 		CancelInvoke ();
@@ -78,13 +88,8 @@ public class SimulationController : MonoBehaviour
 		}
 		instantiatedObjects.Clear ();
 		eaterObjects.Clear ();
-		int width;
-		if (!int.TryParse(gc.worldWidthField.text, out width))
-			width = 40;
-
-		int height;
-		if (!int.TryParse(gc.worldHeightField.text, out height))
-			height = 20;
+		int width, height;
+		ReadWorldSize (out width, out height);
 
 		int numFood = (int) (width * height * gc.foodPercentageSlider.value * 0.5f);
 
@@ -236,12 +241,8 @@ public class SimulationController : MonoBehaviour
 
 		XmlNodeList nodes = xmldoc.SelectNodes ("/ECF/Registry/Entry");
 
-		// the world's size as RegenerateWorld reads it
 		int w, h;
-		if (!int.TryParse (gc.worldWidthField.text, out w))
-			w = 40;
-		if (!int.TryParse (gc.worldHeightField.text, out h))
-			h = 20;
+		ReadWorldSize (out w, out h);
 
 		foreach (XmlNode node in nodes) {
 			XmlAttribute a = node.Attributes ["key"];
